@@ -10,11 +10,7 @@ using System.Data.OracleClient;
 using ReflectionStudio.Core.Helpers;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Components.UserControls;
-using IntexReport.DataWriter;
 using IntexReport.DataSource;
-using IntexReport.DataReader;
-using IntexReport.DataSet;
-using IntexReport.DataTables;
 using ExcelX.ExcelLib;
 namespace WPFExcelReport
 {

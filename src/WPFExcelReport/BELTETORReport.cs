@@ -87,9 +87,7 @@ namespace WPFExcelReport
                 exAgent.Company = strCompany;
                 exAgent.strExcelFile = strExcelFile;
 
-                // Month and day are not zero-padded, so different dates can give the same name:
-                // 2024-1-12 and 2024-11-2 both yield "2024112".
-                string strDate = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+                string strDate = DateTime.Now.ToString("yyyyMMdd");
                 strDifferFile = "Financial\\委外收发存_" + strDate + ".xls";
                 string strFileCreate = System.IO.Path.Combine(PathHelper.ApplicationPath, "Report\\" + strDifferFile);
 
