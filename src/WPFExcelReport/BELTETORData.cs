@@ -46,8 +46,9 @@ namespace WPFExcelReport
             try
             {
                 SetData setTemp = new SetData();
+                string balanceDate = GetDateAddDays(endDate, 0);
                 OracleCommand _myCommand = OracleDB.CreateCommand();
-                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'2012' AS GMJJJJ,'05' AS GMMM,'29' AS GMTT," +
+                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + balanceDate.Substring(0, 4) + "' AS GMJJJJ,'" + balanceDate.Substring(4, 2) + "' AS GMMM,'" + balanceDate.Substring(6, 2) + "' AS GMTT," +
                     "ICCGLLO AS GMLO,MAX(ICCGLLB) AS GMLB, GPGART AS GMGART,GPGVAR AS GMGVAR,GPGFARBE AS GMGCOLOR,MAX(GSGARNBEZ) AS GMGDES," +
                     " ICCGLPARTIE AS GMPARTIE,ICCGLPARTIE AS GMBATCH,SUM( ICCGLBSTKG) *0.001 AS GMSTARTQTY,0 AS GMEKIN ,0 AS GMELSEIN," +
                     "0 AS GMABOUT ,0 AS  GMYJOUT,0 AS GMEXDYEOUT ,0 AS GMDEVOUT,0 AS GMEKOUT,0 AS GMENDQTY,0 AS GMEXPOUT,0 AS GMEXPIN ," +
@@ -113,7 +114,7 @@ namespace WPFExcelReport
             try
             {
                 OracleCommand _myCommand = OracleDB.CreateCommand();
-                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'2012' AS GMJJJJ,'05' AS GMMM,'29' AS GMTT," +
+                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + lastMonthStartDate.Substring(0, 4) + "' AS GMJJJJ,'" + lastMonthStartDate.Substring(4, 2) + "' AS GMMM,'" + lastMonthStartDate.Substring(6, 2) + "' AS GMTT," +
                     "ICCGLLO AS GMLO,MAX(ICCGLLB) AS GMLB, GPGART AS GMGART,GPGVAR AS GMGVAR,GPGFARBE AS GMGCOLOR,MAX(GSGARNBEZ) AS GMGDES," +
                     " ICCGLPARTIE AS GMPARTIE,ICCGLPARTIE AS GMBATCH,0 AS GMSTARTQTY,0 AS GMEKIN ,0 AS GMELSEIN," +
                     "0 AS GMABOUT ,0 AS  GMYJOUT ,0 AS GMEXDYEOUT ,0 AS GMDEVOUT,0 AS GMEKOUT,SUM( ICCGLBSTKG)*0.001 AS GMENDQTY,0 AS GMEXPOUT,0 AS GMEXPIN ," +
@@ -180,6 +181,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
             
 
@@ -208,14 +210,15 @@ namespace WPFExcelReport
                 {
                     dwTemp = dwX;
                 }
-                // A movement for a lot and warehouse with no balance row gets a new row; its
-                // fields are filled only when GPDAT has the lot, otherwise the row carries just
-                // the movement quantity.
+                // A movement for a lot and warehouse with no balance row gets a new row with its
+                // lot and warehouse; the other fields are filled only when GPDAT has the lot.
                 if (dwTemp == null)
                 {
                     flagTemp = true;
                     //不包含该批
                     dwTemp = setINV.CN_GMBALANCE.NewCN_GMBALANCERow();
+                    dwTemp["GMLO"] = LO;
+                    dwTemp["GMPARTIE"] = intexlot;
                     _myCommand.CommandText = "SELECT GPGART,GPGVAR,GPGFARBE,GPPARTIE,GSGARNBEZ FROM GPDAT " + 
                         " LEFT JOIN GSDAT ON GSART=GPGART AND GSVAR=GPGVAR " +
                         " WHERE GPPARTIE='" + intexlot.Replace("'", "''") + "'";
@@ -225,7 +228,6 @@ namespace WPFExcelReport
                         if (setResult.Tables[0].Rows.Count > 0)
                         {
                             DataRow dtrowTemp = setResult.Tables[0].Rows[0];
-                            dwTemp["GMLO"] = LO;
                             dwTemp["GMGDES"] = dtrowTemp["GSGARNBEZ"];
                             dwTemp["GMGART"] = dtrowTemp["GPGART"];
                             dwTemp["GMGVAR"] = dtrowTemp["GPGVAR"];
@@ -290,11 +292,13 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                flagTemp = false;
+                throw;
             }
             finally
             {
-                // The new row is added in finally, so if the movement quantities fail to convert,
-                // the row is still added with whatever was filled before the error.
+                // A new row is added only when it was filled without an error; an error goes on
+                // through GetMovement to GetData, so the query does not end as a success.
                 if (flagTemp)
                 {
                     setINV.CN_GMBALANCE.Rows.Add(dwTemp);

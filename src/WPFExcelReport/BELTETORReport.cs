@@ -42,7 +42,7 @@ namespace WPFExcelReport
         //填充Excel Sheet
         public void FillInExcelData(System.Collections.ArrayList columns, DataSet setSoruce, int xStart = 7, int yStart = 1)
         {
-            // Errors are only traced, so a partly filled sheet may still be saved.
+            // An error is traced and passed on, so WriteExcelReport does not save a partly filled sheet.
             try
             {
                 int xIndex = xStart;
@@ -67,6 +67,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
         }
 

@@ -106,6 +106,16 @@ namespace BELTETOR.Tests
         }
 
         [Fact]
+        public void MovementForLotMissingFromGPDATKeepsLotAndWarehouse()
+        {
+            Movement("20240120", "W3", "L9", "FE10", "38", "", "ES", 300);
+
+            DataRow row = Query("20240101", "20240131").Rows.Cast<DataRow>().Single();
+
+            Assert.Equal(new object[] { "W3", "L9", 0.3m }, new[] { "GMLO", "GMPARTIE", "GMEXPIN" }.Select(c => row[c]));
+        }
+
+        [Fact]
         public void WarehouseFIAndMovementsOnTheEndDateStayOut()
         {
             Stock("20240101", "FI", "L1", 1000);
