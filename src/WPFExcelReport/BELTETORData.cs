@@ -39,22 +39,22 @@ namespace WPFExcelReport
             string warehousePR = "PR";
             string auftypOutTransfer = "'ES','D7'";
             string startDate, endDate;
-            string lastMonthStartDate = "";
+            string startBalanceDate = "";
             startDate = dwProperty["STARTDATE"].ToString().Trim();
             endDate = dwProperty["ENDDATE"].ToString().Trim();
-            lastMonthStartDate = GetDateAddDays(startDate, 0);
+            startBalanceDate = GetDateAddDays(startDate, 0);
             try
             {
                 SetData setTemp = new SetData();
-                string balanceDate = GetDateAddDays(endDate, 0);
+                string endBalanceDate = GetDateAddDays(endDate, 0);
                 OracleCommand _myCommand = OracleDB.CreateCommand();
-                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + balanceDate.Substring(0, 4) + "' AS GMJJJJ,'" + balanceDate.Substring(4, 2) + "' AS GMMM,'" + balanceDate.Substring(6, 2) + "' AS GMTT," +
+                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + endBalanceDate.Substring(0, 4) + "' AS GMJJJJ,'" + endBalanceDate.Substring(4, 2) + "' AS GMMM,'" + endBalanceDate.Substring(6, 2) + "' AS GMTT," +
                     "ICCGLLO AS GMLO,MAX(ICCGLLB) AS GMLB, GPGART AS GMGART,GPGVAR AS GMGVAR,GPGFARBE AS GMGCOLOR,MAX(GSGARNBEZ) AS GMGDES," +
                     " ICCGLPARTIE AS GMPARTIE,ICCGLPARTIE AS GMBATCH,SUM( ICCGLBSTKG) *0.001 AS GMSTARTQTY,0 AS GMEKIN ,0 AS GMELSEIN," +
                     "0 AS GMABOUT ,0 AS  GMYJOUT,0 AS GMEXDYEOUT ,0 AS GMDEVOUT,0 AS GMEKOUT,0 AS GMENDQTY,0 AS GMEXPOUT,0 AS GMEXPIN ," +
                     "0 AS GMABYARN ,0 AS GMYJYARN  ,0 AS GMDYEDYARN,0 AS GMENDDAT,0 AS GMSTARTDAT," +
                     "' ' AS GMREMARK  FROM ICC_GLLG LEFT JOIN GPDAT ON ICCGLPARTIE=GPPARTIE LEFT JOIN GSDAT ON " +
-                    "GSART=GPGART AND GSVAR=GPGVAR  WHERE ICCGLDAT='" + lastMonthStartDate.Replace("'", "''") + "' AND ICCGLLO<>'" + warehouseFI + "' " +
+                    "GSART=GPGART AND GSVAR=GPGVAR  WHERE ICCGLDAT='" + startBalanceDate.Replace("'", "''") + "' AND ICCGLLO<>'" + warehouseFI + "' " +
                    " GROUP BY GPGART,GPGVAR,GPGFARBE,ICCGLPARTIE,ICCGLLO ORDER BY 1,2,3,4,5,6,7"; 
                 ds = Connect2Proxy(_myCommand);
                 if (ds.Tables.Count > 0)
@@ -106,21 +106,21 @@ namespace WPFExcelReport
             string warehouseFI = "FI";
             string warehousePR = "PR";
             string startDate, endDate;
-            string lastMonthStartDate = "";
+            string endBalanceDate = "";
             startDate = dwProperty["STARTDATE"].ToString().Trim();
             endDate = dwProperty["ENDDATE"].ToString().Trim();
-            lastMonthStartDate = GetDateAddDays(endDate, 0);
+            endBalanceDate = GetDateAddDays(endDate, 0);
             //增加本期期末记录
             try
             {
                 OracleCommand _myCommand = OracleDB.CreateCommand();
-                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + lastMonthStartDate.Substring(0, 4) + "' AS GMJJJJ,'" + lastMonthStartDate.Substring(4, 2) + "' AS GMMM,'" + lastMonthStartDate.Substring(6, 2) + "' AS GMTT," +
+                _myCommand.CommandText = "SELECT '00' AS GMMANDANT,'" + endBalanceDate.Substring(0, 4) + "' AS GMJJJJ,'" + endBalanceDate.Substring(4, 2) + "' AS GMMM,'" + endBalanceDate.Substring(6, 2) + "' AS GMTT," +
                     "ICCGLLO AS GMLO,MAX(ICCGLLB) AS GMLB, GPGART AS GMGART,GPGVAR AS GMGVAR,GPGFARBE AS GMGCOLOR,MAX(GSGARNBEZ) AS GMGDES," +
                     " ICCGLPARTIE AS GMPARTIE,ICCGLPARTIE AS GMBATCH,0 AS GMSTARTQTY,0 AS GMEKIN ,0 AS GMELSEIN," +
                     "0 AS GMABOUT ,0 AS  GMYJOUT ,0 AS GMEXDYEOUT ,0 AS GMDEVOUT,0 AS GMEKOUT,SUM( ICCGLBSTKG)*0.001 AS GMENDQTY,0 AS GMEXPOUT,0 AS GMEXPIN ," +
                     "0 AS GMABYARN ,0 AS GMYJYARN  ,0 AS GMDYEDYARN,0 AS GMENDDAT,0 AS GMSTARTDAT," +
                     "' ' AS GMREMARK  FROM ICC_GLLG LEFT JOIN GPDAT ON ICCGLPARTIE=GPPARTIE LEFT JOIN GSDAT ON " +
-                    "GSART=GPGART AND GSVAR=GPGVAR  WHERE ICCGLDAT='" + lastMonthStartDate.Replace("'", "''") + "' AND ICCGLLO<>'" + warehouseFI + "' " +
+                    "GSART=GPGART AND GSVAR=GPGVAR  WHERE ICCGLDAT='" + endBalanceDate.Replace("'", "''") + "' AND ICCGLLO<>'" + warehouseFI + "' " +
                    " GROUP BY GPGART,GPGVAR,GPGFARBE,ICCGLPARTIE,ICCGLLO ORDER BY 1,2,3,4,5,6,7";
                 ds = Connect2Proxy(_myCommand);
                 if (ds.Tables.Count > 0)
