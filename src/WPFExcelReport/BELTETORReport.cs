@@ -40,7 +40,7 @@ namespace WPFExcelReport
         }
         string filePath = System.IO.Path.Combine(PathHelper.ApplicationPath, "Report\\ZENVAREL\\ZENVARELPlanningReport.xls");
         //填充Excel Sheet
-        public void FillInExcelData(System.Collections.ArrayList columns, DataSet setSoruce, int xStart = 7, int yStart = 1)
+        public void FillInExcelData(System.Collections.ArrayList columns, DataSet setSource, int xStart = 7, int yStart = 1)
         {
             // An error is traced and passed on, so WriteExcelReport does not save a partly filled sheet.
             try
@@ -49,7 +49,7 @@ namespace WPFExcelReport
                 int yIndex = yStart;
                 // Only the CN_GMBALANCE table is written; an empty table leaves the template rows
                 // blank.
-                DataTable dt = setSoruce.Tables["CN_GMBALANCE"];
+                DataTable dt = setSource.Tables["CN_GMBALANCE"];
                 foreach (DataRow dr in dt.Rows)
                 {
                     yIndex = yStart;
