@@ -36,8 +36,6 @@ namespace WPFExcelReport
             DataSet ds = new DataSet();
             DataTable dt = null;
             string warehouseFI = "FI";
-            string warehousePR = "PR";
-            string auftypOutTransfer = "'ES','D7'";
             string startDate, endDate;
             string startBalanceDate = "";
             startDate = dwProperty["STARTDATE"].ToString().Trim();
@@ -104,7 +102,6 @@ namespace WPFExcelReport
             DataSet ds = new DataSet();
             DataTable dt = null;
             string warehouseFI = "FI";
-            string warehousePR = "PR";
             string startDate, endDate;
             string endBalanceDate = "";
             startDate = dwProperty["STARTDATE"].ToString().Trim();
@@ -242,7 +239,6 @@ namespace WPFExcelReport
                             dwTemp["GMEXDYEOUT"] = 0;
                             dwTemp["GMDEVOUT"] = 0;
                             dwTemp["GMEKOUT"] = 0;
-                            dwTemp["GMENDQTY"] = 0;
                             dwTemp["GMEXPOUT"] = 0;
                             dwTemp["GMEXPIN"] = 0;
                             dwTemp["GMABYARN"] = 0;
@@ -250,7 +246,6 @@ namespace WPFExcelReport
                             dwTemp["GMDYEDYARN"] = 0;
                             dwTemp["GMENDDAT"] = 0;
                             dwTemp["GMSTARTDAT"] = 0;
-                            dwTemp["GMENDQTY"] = (decimal)0;
                         }
                     }
                 }
